@@ -1,8 +1,6 @@
 using BepInEx;
 using HarmonyLib;
-using Jotunn.Configs;
 using Jotunn.Entities;
-using Jotunn.Extensions;
 using Jotunn.Managers;
 using Jotunn.Utils;
 using System.Collections.Generic;
