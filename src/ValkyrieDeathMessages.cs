@@ -85,8 +85,8 @@ namespace ValkyrieDeathMessages
 
             static string GetEnglishArticle(string localizedWord)
             {
-                // Throws on an empty string; a creature name that localizes to "" would stop the
-                // damage prefix here.
+                // A creature name that localizes to "" gets no article.
+                if (localizedWord.Length == 0) return "";
                 char first = localizedWord[0];
                 
                 if (first == 'A' || first == 'a' || first == 'E' || first == 'e' || first == 'I' || first == 'i' || first == 'O' || first == 'o' || first == 'U' || first == 'u')
