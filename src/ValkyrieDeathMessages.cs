@@ -148,7 +148,7 @@ namespace ValkyrieDeathMessages
                         {
                             statusEffectCauses.Add(CustomLocalization.TryTranslate("$poison"));
                         }
-                        else if (Localization.instance.Localize(statusEffect.m_name).Equals("Freezing"))
+                        else if (statusEffect.m_name.Equals("$se_freezing_name"))
                         {
                             statusEffectCauses.Add(CustomLocalization.TryTranslate("$freezing"));
                         }

@@ -15,6 +15,7 @@ public class DeathMessageTests
         new GameObject().AddComponent<ValkyrieDeathMessages.ValkyrieDeathMessages>();
         Localization.instance.AddWord("enemy_leech", "Sanguijuela");
         Localization.instance.AddWord("enemy_eikthyr", "Eikthyr");
+        Localization.instance.AddWord("se_freezing_name", "Congelado");
     }
 
     public DeathMessageTests() => Localization.instance.SetupLanguage("English");
@@ -85,15 +86,17 @@ public class DeathMessageTests
     [Fact]
     public void StatusEffectsNameOneCauseOrCombineSeveral()
     {
-        Player frozen = NewPlayer();
-        frozen.GetSEMan().AddStatusEffect(new StatusEffect { m_name = "Freezing" });
-        Assert.Equal("I succumbed to freezing!", Die(frozen, Vector3.zero));
-
         Player player = NewPlayer();
         player.GetSEMan().AddStatusEffect(new SE_Burning());
         player.GetSEMan().AddStatusEffect(new SE_Poison());
         player.GetSEMan().AddStatusEffect(new SE_Smoke());
         Assert.Equal("I succumbed to a mix of smoke, poison, and finally fire!", Die(player, Vector3.zero));
+
+        // Found by its token, whatever the language.
+        Localization.instance.SetupLanguage("Spanish");
+        Player frozen = NewPlayer();
+        frozen.GetSEMan().AddStatusEffect(new StatusEffect { m_name = "$se_freezing_name" });
+        Assert.Equal("¡Morí por frío!", Die(frozen, Vector3.zero));
     }
 
     [Fact]
